@@ -1,0 +1,9 @@
+namespace GarviVo
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class CLock
+    {
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+
+namespace GarviVo
+{
+    public class CRanNumGen
+    {
+        protected int m_seed = -99;
+        protected int m_modulus = 101;		// modulus should be prime number
+        protected int m_internal = 1;
+
+        public CRanNumGen()     // Constructor
+        {            // vanilla
+        }
+        public CRanNumGen(int val)      // Constructor
+        {
+            if (val < 0)
+            {
+                val = -val;
+            }
+            else
+            {
+                Globals.m_junk = 1;
+            }
+            m_seed = val;
+            if (DoesNumContainChars(m_seed))
+            {
+                m_modulus = 103;
+            }
+
+            m_internal += m_seed;
+            m_internal %= m_modulus;
+
+            if (m_internal < 0)
+            {
+                Globals.m_junk = 1;
+            }
+        }
+        //
+        public int GetNext(int max)
+        {
+            if (max <= 0)
+                return -99;
+
+            m_internal *= 7;
+            m_internal %= m_modulus;
+            if (m_internal < 0)
+                m_internal = 0;
+
+            int nextVal = m_internal % max;
+
+            return nextVal;
+        }
+        //
+        private bool DoesNumContainChars(int val)
+        {
+            string str = val.ToString();
+            bool bFlag = false;
+            for (int i = 0; i < str.Length; i++)
+            {
+                int valu = System.Convert.ToInt32(str[i]);
+                if (valu == 1 || valu == 2)
+                    bFlag = true;
+            }
+            return bFlag;
+        }
+    }		// end of class
+}
