@@ -851,7 +851,7 @@ namespace GarviVo
         {
         }
 
-        private Int32[] BmpToBytes_Unsafe(System.Drawing.Bitmap bmp)
+        internal Int32[] BmpToBytes_Unsafe(System.Drawing.Bitmap bmp)
         {
             // With 32 bits per pixel the stride is width times 4, so the buffer holds exactly one
             // Int32 per pixel.

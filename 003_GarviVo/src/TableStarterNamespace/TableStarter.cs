@@ -11,7 +11,7 @@ namespace TableStarterNamespace
 {
     public class TableStarter
     {
-        public const string websiteRootURL = "http://www.garvetia.co.uk/";
+        public static string websiteRootURL = "http://www.garvetia.co.uk/";
 
         public const int DELAYEDACTION_none = 0;
         public const int DELAYEDACTION_startTableOverlay = 1;
@@ -34,7 +34,7 @@ namespace TableStarterNamespace
 
         public int m_delayedAction;
 
-        public static string m_startupPath = "C:\\ProgramData\\Telremex\\RunFolder";
+        public static string m_startupPath = Environment.GetEnvironmentVariable("SystemDrive") + "\\ProgramData\\Telremex\\RunFolder";
 
         protected DateTime m_lastGiantKeyboardCheckTime = System.DateTime.Now;
 
