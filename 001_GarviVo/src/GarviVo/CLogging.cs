@@ -13,7 +13,7 @@ namespace GarviVo
         /// Default root until a caller sets it; month folders and daily files are created under
         /// this path.
         /// </summary>
-        public static string m_LoggingPath = @"C:\logPathNotSetGarviVo\";
+        public static string m_LoggingPath = Environment.GetEnvironmentVariable("SystemDrive") + @"\logPathNotSetGarviVo\";
         public static string m_LoggingFileName = "logFile.txt";
         public const int ALLOW_NEWLINES = 0;
         public const int REMOVE_NEWLINES = 1;
@@ -85,7 +85,7 @@ namespace GarviVo
                     catch (Exception e)
                     {
                         // Fallback file used when the dated log file cannot be written.
-                        string errorlogPath = "C:/watcherTestLog.txt";
+                        string errorlogPath = Environment.GetEnvironmentVariable("SystemDrive") + "/watcherTestLog.txt";
                         StreamWriter sw = new StreamWriter(errorlogPath, true);
                         sw.WriteLine("exception writing regular log entry (2): " + e.ToString());
                         sw.Close();
@@ -94,7 +94,7 @@ namespace GarviVo
             }
             catch (Exception e)
             {
-                string errorlogPath = "C:/watcherTestLog.txt";
+                string errorlogPath = Environment.GetEnvironmentVariable("SystemDrive") + "/watcherTestLog.txt";
                 StreamWriter sw = new StreamWriter(errorlogPath, true);
                 sw.WriteLine("exception writing regular log entry: " + e.ToString());
                 sw.Close();

@@ -22,8 +22,8 @@ namespace TableInstaller
         /// </summary>
         const string DATETIMEFORMAT = "{0}-{1}-{2}_{3}-{4}-{5}";
 
-        public const string m_destInstallFolder = @"C:\ProgramData\Telremex";
-        public const string m_tmpExtractPath = @"C:\tmp\extracted";
+        public static readonly string m_destInstallFolder = Environment.GetEnvironmentVariable("SystemDrive") + @"\ProgramData\Telremex";
+        public static readonly string m_tmpExtractPath = Environment.GetEnvironmentVariable("SystemDrive") + @"\tmp\extracted";
 
         public string m_installProgressStr = "progress";
 
