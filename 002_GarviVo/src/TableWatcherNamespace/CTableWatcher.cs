@@ -17,11 +17,11 @@ namespace TableWatcherNamespace
         DateTime m_timeOfTelremexAppKillProcess    = DateTime.Now;
         DateTime m_timeOfTelremexAppRestartProcess = DateTime.Now;
 
-        public const string m_runFolder                = @"C:\ProgramData\Telremex\RunFolder\";
-        public const string m_triInputEXEfullPath      = @"C:\ProgramData\Telremex\RunFolder\TriInput.exe";
-        public const string m_TBLstarterEXEfullPath    = @"C:\ProgramData\Telremex\RunFolder\TBLstarter.exe";
-        public const string m_winTouchDriverEXEfullPath= @"C:\ProgramData\Telremex\RunFolder\WinTouchDriver.exe";
-        public const string m_telremexEXEfullPath       = @"C:\ProgramData\Telremex\RunFolder\TelremexApp.exe";
+        public static readonly string m_runFolder                = Environment.GetEnvironmentVariable("SystemDrive") + @"\ProgramData\Telremex\RunFolder\";
+        public static readonly string m_triInputEXEfullPath      = m_runFolder + "TriInput.exe";
+        public static readonly string m_TBLstarterEXEfullPath    = m_runFolder + "TBLstarter.exe";
+        public static readonly string m_winTouchDriverEXEfullPath= m_runFolder + "WinTouchDriver.exe";
+        public static readonly string m_telremexEXEfullPath       = m_runFolder + "TelremexApp.exe";
 
         //if TelremexApp has been running, and then we dont receive a Ping over the network after 30 seconds, we assume it has crashed, and so restart it
         //in stage 1 we wait 10 seconds for it to die before starting up TelremexApp
