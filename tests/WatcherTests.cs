@@ -47,6 +47,7 @@ namespace GarviVo.Tests
             finally
             {
                 watcher.Kill();
+                watcher.WaitForExit();
                 TestDrive.KillStandIns(standIns);
             }
         }
