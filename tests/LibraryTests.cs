@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using GarviVo;
 using Xunit;
 
@@ -31,6 +35,21 @@ namespace GarviVo.Tests
                 Assert.True(TestDrive.WaitFor(() => !CProcessHelper.IsProcessCurrentlyRunning(fullPath), 5));
                 Assert.False(CProcessHelper.KillProcess("TriInput.exe"));
                 Assert.False(CProcessHelper.StartProcess(TestDrive.RunFolder + "\\NoSuchProgram.exe"));
+
+                // a killed TriInput stays listed until its parent reaps it: killing all still ends
+                ProcessStartInfo keeperInfo = new ProcessStartInfo("python3", "-c \"import subprocess,sys; p = subprocess.Popen('TriInput.exe'); sys.stdin.read(); p.wait()\"");
+                keeperInfo.UseShellExecute = false;
+                keeperInfo.RedirectStandardInput = true;
+                keeperInfo.WorkingDirectory = TestDrive.RunFolder;
+                Process keeper = Process.Start(keeperInfo);
+                Assert.True(TestDrive.WaitFor(() => CProcessHelper.IsProcessCurrentlyRunning(fullPath), 5));
+                CProcessHelper.KillProcess("TriInput.exe");
+                Thread killAll = new Thread(() => CProcessHelper.KillAllProcessesWithMatchingName("TriInput.exe")) { IsBackground = true };
+                killAll.Start();
+                bool ended = killAll.Join(10000);
+                keeper.StandardInput.Close();
+                keeper.WaitForExit();
+                Assert.True(ended);
             }
             finally
             {
@@ -54,6 +73,10 @@ namespace GarviVo.Tests
                 Assert.True(CProcessList.AreProcessListsTheSame(new CProcessList(processList), reloaded));
                 reloaded.DeleteAll();
                 Assert.False(CProcessList.AreProcessListsTheSame(processList, reloaded));
+
+                CProcessInfo first = new CProcessInfo { name = "a", creationDateTime = new DateTime(2024, 3, 7, 9, 5, 3) };
+                CProcessInfo later = new CProcessInfo(first) { creationDateTime = first.creationDateTime.AddSeconds(2) };
+                Assert.False(CProcessInfo.AreProcessInfosTheSame(first, later));
             }
             finally
             {
@@ -78,6 +101,17 @@ namespace GarviVo.Tests
             List<double> doubles = new List<double>();
             Assert.Equal(2, CSscanf.Scan(ref point, "x={0} y={1}", ref doubles));
             Assert.Equal(new[] { 1.5, -2.25 }, doubles);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(2, CSscanf.Scan(ref point, "x={0} y={1}", ref doubles));
+                Assert.Equal(new[] { 1.5, -2.25 }, doubles);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             string path = "", file = "";
             CCommon.GetSeperateFileAndPathFromFullPath(@"C:\a\b\TriInput.exe", ref path, ref file);
@@ -92,6 +126,9 @@ namespace GarviVo.Tests
             List<string> data = null;
             TagFileReader.ReadFileString("name:Bob;age:\t42;", ref tags, ref data, ';');
             Assert.Equal(new[] { "Bob", "", " 42" }, data);
+            List<string> shortTags = new List<string> { "x", "y=" };
+            TagFileReader.ReadFileString("x5;y=6;", ref shortTags, ref data, ';');
+            Assert.Equal(new[] { "5", "6" }, data);
         }
 
         [Fact]
@@ -107,6 +144,19 @@ namespace GarviVo.Tests
             string[] lines = File.ReadAllLines(path);
             Assert.Matches(@"^\d\d:\d\d:\d\d-\d\d\d value 7,next$", lines[0]);
             Assert.Equal("", lines[1]);
+
+            // neither the log folder nor the fallback file can be written: the caller goes on
+            File.WriteAllText(folder + "/notAFolder", "");
+            Directory.CreateDirectory(TestDrive.Root + "/watcherTestLog.txt");
+            CLogging.m_LoggingPath = folder + "/notAFolder/";
+            try
+            {
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "lost");
+            }
+            finally
+            {
+                Directory.Delete(TestDrive.Root + "/watcherTestLog.txt");
+            }
         }
 
         [Fact]
@@ -179,6 +229,24 @@ namespace GarviVo.Tests
             CImage scaled = image.CreateImageScaledToHeight(20);
             Assert.Equal(40, scaled.GetWidth());
             Assert.Equal(20, scaled.GetHeight());
+
+            // a loaded file gets the requested size on a 32 bpp canvas of the key colour
+            string folder = TestDrive.NewFolder("images");
+            Directory.CreateDirectory(folder + "/work");
+            using (Bitmap bitmap = new Bitmap(4, 3, PixelFormat.Format24bppRgb))
+            {
+                bitmap.SetPixel(0, 0, Color.Red);
+                bitmap.Save(folder + "/red.png", ImageFormat.Png);
+            }
+            string oldDir = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder + "/work";
+            CImage loaded = null;
+            CImage.LoadImage(ref loaded, "red.png", 6, 5);
+            Environment.CurrentDirectory = oldDir;
+            Assert.Equal(new[] { 6, 5 }, new[] { loaded.GetWidth(), loaded.GetHeight() });
+            Assert.Equal(PixelFormat.Format32bppArgb, loaded.m_Bitmap.PixelFormat);
+            Assert.Equal(Color.Red.ToArgb(), loaded.m_Bitmap.GetPixel(0, 0).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), loaded.m_Bitmap.GetPixel(5, 4).ToArgb());
         }
 
         [Fact]
@@ -188,6 +256,8 @@ namespace GarviVo.Tests
             Assert.Equal(180.0, MATH.GetAngleToTargetPosition(new POS2D(5, 5), new POS2D(5, 0)), 3);
             Assert.Equal(20.0, MATH.GetAngleChangeToTarget(350, 10), 6);
             Assert.Equal(-20.0, MATH.GetAngleChangeToTarget(10, 350), 6);
+            Assert.Equal(0.0, MATH.GetAngleChangeToTarget(90, 90), 6);
+            Assert.Equal(0.0, MATH.GetAngleDifference(45, 45), 6);
             Assert.Equal(Math.PI / 2, MATH.GetAngleFromPosToPos(new POS2D(0, 0), new POS2D(0, 3)), 3);
 
             POS2D rotated = POS2D.RotatePointAboutPoint(new POS2D(2, 1), new POS2D(1, 1), 90);

@@ -60,7 +60,10 @@ namespace GarviVo.Tests
         public static void KillStandIns(params string[] names)
         {
             foreach (string name in names)
+            {
                 CProcessHelper.KillAllProcessesWithMatchingName(name + ".exe");
+                WaitFor(() => !IsRunning(name), 10);
+            }
         }
 
         /// <summary>The lines that the stand-ins wrote into stubs.log in that folder.</summary>

@@ -69,9 +69,7 @@ namespace GarviVo
             for (int ii = 0; ii < temp.Length; ii++)
             {
                 int charIntVal = System.Convert.ToInt32(temp[ii]);  //could use Char.IsSymbol(temp[ii]) but that considers a broader range eg french chars.. taking '1' or '2' as param. These range 48 -57 inclusive
-                // The code values of digit characters are 48 to 57, so this test never matches and
-                // m_modulus stays 101.
-                if (charIntVal == 1 || charIntVal == 2)
+                if (charIntVal == '1' || charIntVal == '2')
                     foundChar = true;
             }
 
@@ -311,12 +309,17 @@ namespace GarviVo
         //-----------
         public Boolean IsThisALocalEP()
         {
-            // Only 192.168.x.x and 10.x.x.x count as local. 172.16/12 and loopback are treated as
-            // public.
+            // 192.168.x.x, 10.x.x.x, 172.16.x.x to 172.31.x.x and loopback count as local.
             if (m_IPaddress.a == 192 && m_IPaddress.b == 168)
                 return true;
 
             if (m_IPaddress.a == 10)
+                return true;
+
+            if (m_IPaddress.a == 172 && m_IPaddress.b >= 16 && m_IPaddress.b <= 31)
+                return true;
+
+            if (m_IPaddress.a == 127)
                 return true;
 
             return false;

@@ -17,9 +17,7 @@ namespace GarviVo
         {
             StringBuilder sb = new StringBuilder();
 
-            // sr stays null only when the constructor threw, for example because the file is
-            // missing. In that case the result is "". A read error after opening returns whatever
-            // text was read up to that point.
+            // A missing file, or a read error after opening, gives "".
             StreamReader sr = null;
             try
             {
@@ -33,7 +31,11 @@ namespace GarviVo
                 sr.Close();
             }
             catch
-            { }
+            {
+                if (sr != null)
+                    sr.Close();
+                sr = null;
+            }
 
             if (sr == null)
                 return "";
@@ -47,14 +49,14 @@ namespace GarviVo
         public static void WriteStringToFile(string outputPath, string str)
         {
             // StreamWriter overwrites any file that already exists at outputPath. If a write
-            // throws, the file is not closed.
-            StreamWriter sw = new StreamWriter(outputPath);
-
-            for (int ii = 0; ii < str.Length; ii++)
+            // throws, the file is still closed.
+            using (StreamWriter sw = new StreamWriter(outputPath))
             {
-                sw.Write(str[ii]);
+                for (int ii = 0; ii < str.Length; ii++)
+                {
+                    sw.Write(str[ii]);
+                }
             }
-            sw.Close();
         }
 
         //-------------------------------------------------------------

@@ -427,6 +427,8 @@ namespace GarviVo
             SolidBrush myBrush = new SolidBrush(theColour);
             Graphics myGraphics = Graphics.FromImage(m_Bitmap);
             myGraphics.FillRectangle(myBrush, 0, 0, GetWidth(), GetHeight());
+            myGraphics.Dispose();
+            myBrush.Dispose();
         }
         /// <summary>
         /// Only 32 bpp is supported. Any other depth leaves m_Bitmap null and keeps the previous
@@ -556,7 +558,7 @@ namespace GarviVo
                 if (newHeight != -99) { h = newHeight; }
                 // The canvas is cleared to the key colour first, so areas the source does not
                 // cover become transparent later.
-                using (System.Drawing.Bitmap pImage = new System.Drawing.Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                System.Drawing.Bitmap pImage = new System.Drawing.Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 {
                     using (Graphics gr = Graphics.FromImage(pImage))
                     {
@@ -572,6 +574,11 @@ namespace GarviVo
                         }
                         gr.DrawImageUnscaled(image.m_Bitmap, 0, 0);
                     }
+                    // The 32 bpp canvas of the requested size takes the place of the file's bitmap.
+                    image.m_Bitmap.Dispose();
+                    image.m_Bitmap = pImage;
+                    image.m_width = w;
+                    image.m_height = h;
                     image.m_bpp = 32;
                 }
             }

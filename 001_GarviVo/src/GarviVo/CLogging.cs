@@ -78,9 +78,8 @@ namespace GarviVo
                     {
                         bool bAppendToFile = true;
                         // Append mode, so each call adds one line to the day's file.
-                        StreamWriter sw = new StreamWriter(path, bAppendToFile);
-                        sw.WriteLine(s);
-                        sw.Close();
+                        using (StreamWriter sw = new StreamWriter(path, bAppendToFile))
+                            sw.WriteLine(s);
                     }
                     catch (Exception e)
                     {
@@ -94,10 +93,18 @@ namespace GarviVo
             }
             catch (Exception e)
             {
-                string errorlogPath = Environment.GetEnvironmentVariable("SystemDrive") + "/watcherTestLog.txt";
-                StreamWriter sw = new StreamWriter(errorlogPath, true);
-                sw.WriteLine("exception writing regular log entry: " + e.ToString());
-                sw.Close();
+                // When the fallback file cannot be written either, the message is dropped rather
+                // than thrown at the caller.
+                try
+                {
+                    string errorlogPath = Environment.GetEnvironmentVariable("SystemDrive") + "/watcherTestLog.txt";
+                    StreamWriter sw = new StreamWriter(errorlogPath, true);
+                    sw.WriteLine("exception writing regular log entry: " + e.ToString());
+                    sw.Close();
+                }
+                catch
+                {
+                }
             }
         }
 

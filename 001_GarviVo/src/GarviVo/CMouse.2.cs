@@ -28,7 +28,7 @@ namespace GarviVo
         [DllImport("user32.dll")]
         public static extern int CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "keybd_event")]
         public static extern bool Keybd_Event(int dwKey, byte bScan, int dwFlags, int dwExtraInfo);
 
         [DllImport("User32.DLL")]

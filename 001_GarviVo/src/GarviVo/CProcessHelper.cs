@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -64,6 +65,10 @@ namespace GarviVo
             catch
             {
                 return false;
+            }
+            finally
+            {
+                m_process.Dispose();
             }
         }
 
@@ -200,15 +205,24 @@ namespace GarviVo
 
         public static void KillAllProcessesWithMatchingName(string processName)
         {
-            // Repeats until no process with the name is found. The loop ends only once KillProcess
-            // stops finding a match.
+            // Repeats until no process with the name is found that has not been killed yet. A
+            // process that is still listed after its kill, because it cannot be killed or is still
+            // dying, is not tried again.
+            List<int> killedIds = new List<int>();
             bool endLoop = false;
             while (!endLoop)
             {
-                bool retBool = KillProcess(processName);
-                if (retBool == false)
+                List<CProcessInfo> matches = new List<CProcessInfo>();
+                CProcessList.GetProcessList().FindProcessesWithMatchingName(processName, ref matches);
+                endLoop = true;
+                foreach (CProcessInfo match in matches)
                 {
-                    endLoop = true; 
+                    if (!killedIds.Contains(match.m_process.Id))
+                    {
+                        killedIds.Add(match.m_process.Id);
+                        KillProcess(match.m_process);
+                        endLoop = false;
+                    }
                 }
             }
         }
@@ -280,7 +294,8 @@ namespace GarviVo
             var rect = new Rectangle();
             GetWindowRect( (int)handle, ref rect );
 
-            return rect;
+            // The native RECT holds left, top, right and bottom.
+            return Rectangle.FromLTRB(rect.X, rect.Y, rect.Width, rect.Height);
         }
 
         public static void SetWindowRectangle(IntPtr handle, Rectangle rect)

@@ -171,9 +171,8 @@ namespace GarviVo
 
             TimeSpan timeSpanDiff = new TimeSpan();
             timeSpanDiff = proc2.creationDateTime - proc1.creationDateTime;
-            // Only the Milliseconds component is compared. Times that differ by whole seconds or
-            // more still count as the same.
-            if (timeSpanDiff.Milliseconds != 0)
+            // Compared to the whole millisecond, the precision that the process list file keeps.
+            if ((Int64)timeSpanDiff.TotalMilliseconds != 0)
                 return false;
 
             return true;

@@ -185,7 +185,7 @@ namespace GarviVo
                                 stringblock.m_bIsVALUEblock = true;
                                 // Parses the run just ended; a run like "-" or "1.2.3" throws,
                                 // which ends the scan and keeps the blocks made so far.
-                                stringblock.val = Convert.ToDouble(intStr);
+                                stringblock.val = Convert.ToDouble(intStr, System.Globalization.CultureInfo.InvariantCulture);
                                 searchStringStructure.Add(stringblock);
                                 intsFoundCtr++;
                                 s = i;
@@ -212,7 +212,7 @@ namespace GarviVo
                         {
                             STRINGBLOCK stringblock = new STRINGBLOCK();
                             stringblock.m_bIsVALUEblock = true;
-                            stringblock.val = Convert.ToDouble(intStr);
+                            stringblock.val = Convert.ToDouble(intStr, System.Globalization.CultureInfo.InvariantCulture);
                             searchStringStructure.Add(stringblock);
                             intsFoundCtr++;
                         }

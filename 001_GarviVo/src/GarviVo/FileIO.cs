@@ -123,13 +123,15 @@ namespace GarviVo
         {
             try
             {
-                FileStream fileStream = File.OpenRead(pathAndFileName);
-                fileBytes = new byte[fileStream.Length];
-                // One Read call with the length cast to int; files of 2 GB or more cannot fit
-                // here.
-                fileStream.Read(fileBytes, 0, (int)fileBytes.Length);
-                fileStream.Close();
-                return true;
+                using (FileStream fileStream = File.OpenRead(pathAndFileName))
+                {
+                    fileBytes = new byte[fileStream.Length];
+                    // One Read call with the length cast to int; files of 2 GB or more cannot fit
+                    // here.
+                    fileStream.Read(fileBytes, 0, (int)fileBytes.Length);
+                    fileStream.Close();
+                    return true;
+                }
             }
             catch
             {

@@ -80,7 +80,7 @@ namespace GarviVo
                 // open, so each batch costs one open and one close.
                 Boolean keepFileOpen = ((ii < m_logList.Count - 1));
 
-                RtfLogging.WriteLogToFile(ref m_filePath, ref line.m_log, line.m_colCode, fs, keepFileOpen);
+                RtfLogging.WriteLogToFile(ref m_filePath, ref line.m_log, line.m_colCode, ref fs, keepFileOpen);
             }
 
             // Clearing the list means a second call does not write the same lines again.

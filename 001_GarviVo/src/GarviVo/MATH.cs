@@ -259,11 +259,11 @@ namespace GarviVo
         }
 
         /// <summary>
-        /// Clockwise turn in degrees; equal angles give 360, not 0.
+        /// Clockwise turn in degrees; equal angles give 0.
         /// </summary>
         public static double GetAngleToAngle(double angle1, double angle2)
         {
-            if (angle2 > angle1)
+            if (angle2 >= angle1)
                 return angle2 - angle1;
             else
                 return angle2 + 360.0 - angle1;

@@ -17,12 +17,16 @@ namespace GarviVo
         const int NUM_COLOURS = 6;
 
         /// <summary>
-        /// With bKeepFileOpen the document is left without its closing brace, for more lines of
-        /// the same batch. A null fs opens the file at filePath.
+        /// With bKeepFileOpen the document is left without its closing brace and fs stays open, for
+        /// more lines of the same batch. A null fs opens the file at filePath; fs is closed and
+        /// set to null after the last line, or when writing fails.
         /// </summary>
-        public static void WriteLogToFile(ref string filePath, ref string log, int colCode, FileStream fs, bool bKeepFileOpen)
+        public static void WriteLogToFile(ref string filePath, ref string log, int colCode, ref FileStream fs, bool bKeepFileOpen)
         {
-            FileStream stream = fs ?? new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            if (fs == null)
+                fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream stream = fs;
+            bool bWritten = false;
             try
             {
                 string text = "";
@@ -43,11 +47,15 @@ namespace GarviVo
                 byte[] bytes = Encoding.ASCII.GetBytes(text);
                 stream.Write(bytes, 0, bytes.Length);
                 stream.SetLength(stream.Position);
+                bWritten = true;
             }
             finally
             {
-                if (fs == null)
+                if (!bWritten || !bKeepFileOpen)
+                {
                     stream.Close();
+                    fs = null;
+                }
             }
         }
 

@@ -16,12 +16,11 @@ namespace GarviVo
         //--------------------------------------------------------------------------------------
         static void RefreshMonitorList() //updates screen RECTANGLEs
         {
-            if (m_monitorRectArr == null)
+            if ((m_monitorRectArr == null) || (m_monitorRectArr.Length < Screen.AllScreens.Length))
             {
-                // The array has a fixed size of MAX_MONITORS. If more than 8 screens are
-                // connected, the copy loop below runs past the end of the array.
-                m_monitorRectArr = new Rectangle[MAX_MONITORS];
-                for (int i = 0; i < MAX_MONITORS; i++)
+                // The array holds MAX_MONITORS screens, or more when more are connected.
+                m_monitorRectArr = new Rectangle[System.Math.Max(MAX_MONITORS, Screen.AllScreens.Length)];
+                for (int i = 0; i < m_monitorRectArr.Length; i++)
                 {
                     m_monitorRectArr[i] = new Rectangle();
                 }

@@ -51,6 +51,12 @@ namespace GarviVo
                                     charIndex = 1;
                                 }
                             }
+                            // A one-character tag is already whole, so its data follows at once.
+                            if ((currentState == 1) && (tagStrings[numAssignedTagArr].Length == 1))
+                            {
+                                currentState = 2;
+                                charIndex = 0;
+                            }
                         }
                         break;
                     case 1:
@@ -103,7 +109,10 @@ namespace GarviVo
                             }
                             else
                             {
+                                // The failing character is scanned again in state 0, as it may
+                                // begin a tag itself.
                                 currentState = 0;
+                                fileIndex--;
                             }
                         }
                         break;

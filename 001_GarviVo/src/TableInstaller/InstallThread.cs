@@ -56,10 +56,11 @@ namespace TableInstaller
 
                 DoInstallProcedure();
             }
-            catch(Exception)
+            catch(Exception ex)
             {
                 // Any exception ends the procedure here, and the message box is shown from the
                 // worker thread.
+                CLogging.WriteMessageToLog(0, "ERROR. installation failed. {0}", ex.ToString());
                 MessageBox.Show("Error with installation");
             }
             

@@ -30,6 +30,9 @@ namespace GarviVo
             }
             catch
             {
+                if (streamReader != null)
+                    streamReader.Close();
+                streamReader = null;
             }
             if (streamReader == null)
                 return "";
@@ -39,13 +42,13 @@ namespace GarviVo
 
         public static void WriteStringToFile(string outputPath, string str)
         {
-            StreamWriter sw = new StreamWriter(outputPath);
-
-            for (int i = 0; i < str.Length; i++)
+            using (StreamWriter sw = new StreamWriter(outputPath))
             {
-                sw.Write(str[i]);
+                for (int i = 0; i < str.Length; i++)
+                {
+                    sw.Write(str[i]);
+                }
             }
-            sw.Close();
         }
 
         public static void CreatePathIfNotExist(string path)

@@ -36,7 +36,7 @@ namespace GarviVo
             {
                 LogLine logLine = m_logList[i];
                 bool bAddLineEnding = (i < m_logList.Count-1);
-                RtfLogging.WriteLogToFile(ref m_filePath, ref logLine.m_log, logLine.m_colCode, fs, bAddLineEnding);
+                RtfLogging.WriteLogToFile(ref m_filePath, ref logLine.m_log, logLine.m_colCode, ref fs, bAddLineEnding);
             }
             m_logList.Clear();
         }
