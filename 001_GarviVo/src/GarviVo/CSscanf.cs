@@ -260,8 +260,8 @@ namespace GarviVo
             if ((searchString.Count() == 0) || (formatString.Count() == 0))
                 return 0;
             // Quick reject when the format starts with literal text whose first character differs
-            // from the input.
-            if ((formatString[0] != '{') && (searchString[0] != formatString[0]))
+            // from the input; a format may start with "{n}" or "%d".
+            if ((formatString[0] != '{') && (formatString[0] != '%') && (searchString[0] != formatString[0]))
                 return 0;
 
             doubleList.Clear();

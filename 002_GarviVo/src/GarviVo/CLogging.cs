@@ -81,9 +81,8 @@ namespace GarviVo
                             Boolean b = true;
                             // The true argument opens the file for append, creating it if it is
                             // absent.
-                            StreamWriter stream = new StreamWriter(folder, b);
-                            stream.WriteLine(s);
-                            stream.Close();
+                            using (StreamWriter stream = new StreamWriter(folder, b))
+                                stream.WriteLine(s);
                         }
                         catch(Exception e2)
                         {
@@ -100,11 +99,18 @@ namespace GarviVo
             }
             catch(Exception e)
             {
-                // This fallback write is not guarded, so a failure here escapes to the caller.
-                String logFolder = @"C:\watcherTestLog.txt";
-                StreamWriter stream2 = new StreamWriter(logFolder, true);
-                stream2.WriteLine("exception writing regular log entry: " + e.ToString());
-                stream2.Close();              
+                // When the fallback file cannot be written either, the message is dropped rather
+                // than thrown at the caller.
+                try
+                {
+                    String logFolder = @"C:\watcherTestLog.txt";
+                    StreamWriter stream2 = new StreamWriter(logFolder, true);
+                    stream2.WriteLine("exception writing regular log entry: " + e.ToString());
+                    stream2.Close();
+                }
+                catch
+                {
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -62,6 +63,10 @@ namespace GarviVo
             catch
             {
                 return false;
+            }
+            finally
+            {
+                process.Dispose();
             }
         }
 
@@ -189,17 +194,27 @@ namespace GarviVo
         }
 
         /// <summary>
-        /// Loops until no match is found, so a process that cannot be killed makes this spin
-        /// forever.
+        /// Loops until no match is found that has not been killed yet; a process still listed
+        /// after its kill, because it cannot be killed or is still dying, is not tried again.
         /// </summary>
         public static void KillAllProcessesWithMatchingName(string processName)
         {        
+            List<int> killedIds = new List<int>();
             bool finished = false;
             while(finished == false)
             {
-                bool found = KillProcess(processName);
-                if(found == false)
-                    finished = true;
+                List<CProcessInfo> matches = new List<CProcessInfo>();
+                CProcessList.GetProcessList().FindProcessesWithMatchingName(processName, ref matches);
+                finished = true;
+                foreach(CProcessInfo match in matches)
+                {
+                    if(!killedIds.Contains(match.m_process.Id))
+                    {
+                        killedIds.Add(match.m_process.Id);
+                        KillProcess(match.m_process);
+                        finished = false;
+                    }
+                }
             }
         }
 
@@ -258,9 +273,9 @@ namespace GarviVo
         {
             Rectangle res = default(Rectangle);
             // GetWindowRect fills screen coordinates as left, top, right, bottom, so the
-            // Rectangle's Width and Height fields hold right and bottom here.
+            // Rectangle is rebuilt from those edges.
             GetWindowRect((int)handle, ref res);
-            return res;
+            return Rectangle.FromLTRB(res.X, res.Y, res.Width, res.Height);
         }
 
         public static void SetWindowRectangle(IntPtr handle, Rectangle rect)

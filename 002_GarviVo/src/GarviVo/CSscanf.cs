@@ -192,7 +192,7 @@ namespace GarviVo
                                     // A run that is not a valid number, such as "-" alone, throws
                                     // here; the catch keeps the blocks added so far and returns
                                     // the count found.
-                                    newInt.val = Convert.ToDouble(newNum);
+                                    newInt.val = Convert.ToDouble(newNum, System.Globalization.CultureInfo.InvariantCulture);
                                     searchStringStructure.Add(newInt);
 
                                     foundValueCount++;
@@ -226,7 +226,7 @@ namespace GarviVo
                             STRINGBLOCK newInt = new STRINGBLOCK();
                             newInt.m_bIsVALUEblock = true;
 
-                            newInt.val = Convert.ToDouble(newNum);
+                            newInt.val = Convert.ToDouble(newNum, System.Globalization.CultureInfo.InvariantCulture);
                             searchStringStructure.Add(newInt);
 
                             foundValueCount++;
@@ -274,8 +274,8 @@ namespace GarviVo
                 return (0);
 
             //make sure the 1st character matches up to start this function... 
-            //unless the format string starts with '{x}' which is valid
-            if(formatString[0] != '{' && searchString[0] != formatString[0])
+            //unless the format string starts with '{x}' or '%d' which are valid
+            if(formatString[0] != '{' && formatString[0] != '%' && searchString[0] != formatString[0])
                 return 0;
 
             doubleList.Clear();
