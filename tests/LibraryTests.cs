@@ -182,6 +182,16 @@ namespace GarviVo.Tests
             string again = File.ReadAllText(folder + "/a.rtf");
             Assert.Equal(1, again.Split(new[] { @"{\rtf1" }, StringSplitOptions.None).Length - 1);
             Assert.EndsWith("\\cf0 second\\par\n\\cf1 third\\par\n}", again);
+
+            // a cache that is never terminated does not keep the process alive
+            CacheProbe forgotten = new CacheProbe();
+            Assert.False(forgotten.KeepsProcessAlive());
+            forgotten.TerminateMainWorkerThread();
+        }
+
+        class CacheProbe : CFileCache
+        {
+            public bool KeepsProcessAlive() { return !m_logWorkerThread.IsBackground; }
         }
 
         [Fact]
@@ -285,6 +295,15 @@ namespace GarviVo.Tests
             Assert.False(endPoint.IsMatch(copy));
             Assert.True(IPENDPOINT.DoIPaddressesMatch(endPoint, copy));
             Assert.True(new IPENDPOINT(new IPADDRESS(203, 0, 113, 5), 53).IsThisAPublicEP());
+        }
+
+        [Fact]
+        public void RanNumGen_NeverSticksAtZero()
+        {
+            // 403 + 1 is a multiple of the modulus 101
+            CRanNumGen generator = new CRanNumGen(403);
+            int[] values = Enumerable.Range(0, 5).Select(i => generator.GetNext(1000)).ToArray();
+            Assert.Contains(values, v => v != 0);
         }
     }
 }

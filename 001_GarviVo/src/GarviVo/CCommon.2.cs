@@ -34,8 +34,8 @@ namespace GarviVo
                 m_modulus = 103;
 
             // For example, seed 5 gives m_internal = 6 % 101 = 6, so the first GetNext returns 42
-            // % max.
-            m_internal += m_seed;
+            // % max. The state starts between 1 and m_modulus - 1, never at 0, where it would stay.
+            m_internal += m_seed % (m_modulus - 1);
             m_internal %= m_modulus;
 
             if (m_internal < 0)

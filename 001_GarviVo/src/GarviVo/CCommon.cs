@@ -240,15 +240,14 @@ namespace GarviVo
             if (foundEqualsSign)
             {
                 string targetString = "";
-                // Every space after the separator is removed, including spaces inside the value.
-                // For example "a = b c" gives "bc".
-                for (int jj = ii + 1; jj < inString.Length; jj++) //dont include ' ' characters
+                // Spaces around the value are removed, and spaces inside it kept. For example
+                // "a = b c" gives "b c".
+                for (int jj = ii + 1; jj < inString.Length; jj++)
                 {
-                    if (inString[jj] != ' ')
-                        targetString += inString[jj];
+                    targetString += inString[jj];
                 }
 
-                return targetString;
+                return targetString.Trim();
             }
             else
                 return "";

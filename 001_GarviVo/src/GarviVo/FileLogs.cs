@@ -105,8 +105,9 @@ namespace GarviVo
         //-------------------------------------------------------------------------
         public CFileCache()
         {
-            // The worker thread starts as soon as the cache is created. It is not a background
-            // thread, so it keeps the process alive until it is told to stop.
+            // The worker thread starts as soon as the cache is created. It is a background thread,
+            // so it does not keep the process alive; lines not yet written when the process ends
+            // are lost unless TerminateMainWorkerThread is called first.
             StartMainWorkerThread();
         }
 
@@ -136,6 +137,7 @@ namespace GarviVo
             if (m_logWorkerThread == null)
             {
                 m_logWorkerThread = new Thread(this.DoLogWorkerThreadWork);
+                m_logWorkerThread.IsBackground = true;
                 m_logWorkerThread.Start();
             }
         }

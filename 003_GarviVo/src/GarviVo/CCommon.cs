@@ -187,10 +187,9 @@ namespace GarviVo
                 string outString = "";
                 for (int i2 = i + 1; i2 < inString.Length; i2++)
                 {
-                    if (inString[i2] != ' ')
-                        outString += inString[i2];
+                    outString += inString[i2];
                 }
-                return outString;
+                return outString.Trim();
             }
             return "";
         }

@@ -34,6 +34,7 @@ namespace GarviVo
             if (m_logWorkerThread == null)
             {
                 m_logWorkerThread = new Thread(DoLogWorkerThreadWork);
+                m_logWorkerThread.IsBackground = true;
                 m_logWorkerThread.Start();
             }
         }

@@ -27,7 +27,8 @@ namespace GarviVo
                 m_modulus = 103;
             }
 
-            m_internal += m_seed;
+            // The state starts between 1 and m_modulus - 1, never at 0, where it would stay.
+            m_internal += m_seed % (m_modulus - 1);
             m_internal %= m_modulus;
 
             if (m_internal < 0)
@@ -58,7 +59,7 @@ namespace GarviVo
             for (int i = 0; i < str.Length; i++)
             {
                 int valu = System.Convert.ToInt32(str[i]);
-                if (valu == 1 || valu == 2)
+                if (valu == '1' || valu == '2')
                     bFlag = true;
             }
             return bFlag;

@@ -118,6 +118,7 @@ namespace TableStarterNamespace
         {
             if (m_mainWorkerThread == null)
             {
+                m_bEndMainWorkerThreadNow = false;
                 m_mainWorkerThread = new Thread(DoMainWorkerThreadWork);
                 m_mainWorkerThread.Start();
             }
@@ -143,7 +144,6 @@ namespace TableStarterNamespace
         {
             try
             {
-                m_bEndMainWorkerThreadNow = false;
                 m_bMainWorkerThreadRunning = true;
                 while (m_bEndMainWorkerThreadNow == false)
                 {
@@ -212,7 +212,7 @@ namespace TableStarterNamespace
             bool bResult = GetTopLeftCoordsOfSecondScreen(ref projectedScreenRect);
             if (bResult)
             {
-                Rectangle rect2 = new Rectangle(0, 0, projectedScreenRect.Width, projectedScreenRect.Height);
+                Rectangle rect2 = new Rectangle(projectedScreenRect.X, projectedScreenRect.Y, projectedScreenRect.Width, projectedScreenRect.Height);
                 CProcessHelper.PositionWindow(pWin, rect2);
             }
             else
@@ -289,21 +289,20 @@ namespace TableStarterNamespace
         {
             // so this function allows for light-bitmap fading to occur before table app is revealed.
             // (e.g. because light bitmaps are triggered on mouse action repsonses).
-            if (m_delayedAction == DELAYEDACTION_startTableOverlay)
+            // The action is taken and reset in one step, so a click made meanwhile is kept.
+            int delayedAction = Interlocked.Exchange(ref m_delayedAction, DELAYEDACTION_none);
+            if (delayedAction == DELAYEDACTION_startTableOverlay)
             {
-                m_delayedAction = DELAYEDACTION_none;
                 DoOpenTableOverlayActions();
 
             }
-            else if (m_delayedAction == DELAYEDACTION_rotateScreen)
+            else if (delayedAction == DELAYEDACTION_rotateScreen)
             {
-                m_delayedAction = DELAYEDACTION_none;
                 DoRotateScreenOnceAction(m_directionToRotateTo);
                 ShowStatusMessage("", 0);
             }
-            else if (m_delayedAction == DELAYEDACTION_openOrToggleKeyboard)
+            else if (delayedAction == DELAYEDACTION_openOrToggleKeyboard)
             {
-                m_delayedAction = DELAYEDACTION_none;
                 OpenOrCloseKeyboard(false, false, true);
             }
         }
@@ -383,7 +382,7 @@ namespace TableStarterNamespace
             else
             {
                 // set label
-                if (messageLabel.Text.Length > 0)
+                if ((messageLabel.Text.Length > 0) && messageLabel.Text.StartsWith(m_statusMessage))
                 {
                     // message is now displaying
                     if (messageLabel.Text.Length < 50)
@@ -598,6 +597,12 @@ namespace TableStarterNamespace
                                 return true;
                             }
                         }
+                    }
+                    // The digits may end the page.
+                    if (valueStr.Length > 0)
+                    {
+                        versionForCaller = int.Parse(valueStr);
+                        return true;
                     }
                 }
             }
