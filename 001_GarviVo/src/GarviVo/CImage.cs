@@ -522,7 +522,13 @@ namespace GarviVo
                 // The path is resolved against the parent of the working directory.
                 path = "../" + path;
             
+                // A bitmap that the image already held is released once the file has loaded.
+                System.Drawing.Bitmap oldBitmap = image.m_Bitmap;
                 image.m_Bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(path);
+                if (oldBitmap != null)
+                {
+                    oldBitmap.Dispose();
+                }
                 if (image.m_Bitmap == null)
                 {
                     return;
@@ -736,6 +742,7 @@ namespace GarviVo
             bitmapGraphics.DrawImage(m_Bitmap, m_tmpPoint);
 
             }
+            myMatrix.Dispose();
         }
         public void BlitImage(CImage destImage, CRect destRect, CRect srcRect, bool bTransparent, int mirroredState)
         {
