@@ -25,37 +25,37 @@ namespace GarviVo
         {
             if (fs == null)
                 fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-            FileStream stream = fs;
-            bool bWritten = false;
             try
             {
                 string text = "";
-                if (stream.Length == 0)
+                if (fs.Length == 0)
                 {
                     text = RTFHEADER;
                 }
                 else
                 {
-                    stream.Seek(-1, SeekOrigin.End);
-                    if (stream.ReadByte() == '}')
-                        stream.Seek(-1, SeekOrigin.End);
+                    fs.Seek(-1, SeekOrigin.End);
+                    if (fs.ReadByte() == '}')
+                        fs.Seek(-1, SeekOrigin.End);
                 }
                 int colourIndex = (colCode >= 0 && colCode < NUM_COLOURS) ? colCode + 1 : 0;
                 text += @"\cf" + colourIndex + " " + EscapeRtf(log) + "\\par\n";
                 if (!bKeepFileOpen)
                     text += "}";
                 byte[] bytes = Encoding.ASCII.GetBytes(text);
-                stream.Write(bytes, 0, bytes.Length);
-                stream.SetLength(stream.Position);
-                bWritten = true;
+                fs.Write(bytes, 0, bytes.Length);
+                fs.SetLength(fs.Position);
             }
-            finally
+            catch
             {
-                if (!bWritten || !bKeepFileOpen)
-                {
-                    stream.Close();
-                    fs = null;
-                }
+                fs.Close();
+                fs = null;
+                throw;
+            }
+            if (!bKeepFileOpen)
+            {
+                fs.Close();
+                fs = null;
             }
         }
 
