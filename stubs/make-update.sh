@@ -4,7 +4,7 @@
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 mkdir -p "$1/graphics/buttons"
-cp "$here"/bin/*.exe "$here"/../001_GarviVo/src/TableInstaller/bin/Debug/net48/*.exe "$here"/../001_GarviVo/src/TableInstaller/bin/Debug/net48/*.dll "$1/"
+cp "$here"/bin/*.exe "$here"/../src/TableInstaller/bin/Debug/net48/*.exe "$here"/../src/TableInstaller/bin/Debug/net48/*.dll "$1/"
 python3 - "$1" <<'PY'
 import struct, sys, zlib
 def png(path, rgb):
