@@ -1,133 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.Windows.Forms;
 using System.Net;
 
 namespace GarviVo
 {
-    /// <summary>
-    /// A small deterministic sequence: each step multiplies by 7 modulo 101, or modulo 103. The
-    /// same seed always gives the same sequence.
-    /// </summary>
-    public class CRanNumGen
-    {
-        protected int m_seed = -99;
-        protected int m_modulus = 101;
-        protected int m_internal = 1;
-
-        //-------------
-        public CRanNumGen() { }
-
-        //-------------
-        public CRanNumGen(int val)
-        {
-            // Negating int.MinValue overflows and stays negative, so the seed can still be
-            // negative after this step.
-            if (val < 0)
-                val = -val;
-            else
-                Globals.m_junk = 1;
-
-            m_seed = val;
-
-            if (DoesNumContainChars(m_seed))
-                m_modulus = 103;
-
-            // For example, seed 5 gives m_internal = 6 % 101 = 6, so the first GetNext returns 42
-            // % max. The state starts between 1 and m_modulus - 1, never at 0, where it would stay.
-            m_internal += m_seed % (m_modulus - 1);
-            m_internal %= m_modulus;
-
-            if (m_internal < 0)
-                Globals.m_junk = 1;
-        }
-
-        //-------------
-        public int GetNext(int max)
-        {
-
-            // A max of zero or less returns -99, which avoids modulo by zero.
-            if (max <= 0)
-                return -99;
-
-            m_internal *= 7;
-            m_internal %= m_modulus;
-
-            if (m_internal < 0)
-                m_internal = 0;
-
-            int retNum = m_internal % max;
-            return retNum;
-        }
-
-        //-------------
-        private Boolean DoesNumContainChars(int val)
-        {
-            String temp = val.ToString();
-
-            Boolean foundChar = false;
-            for (int ii = 0; ii < temp.Length; ii++)
-            {
-                int charIntVal = System.Convert.ToInt32(temp[ii]);  //could use Char.IsSymbol(temp[ii]) but that considers a broader range eg french chars.. taking '1' or '2' as param. These range 48 -57 inclusive
-                if (charIntVal == '1' || charIntVal == '2')
-                    foundChar = true;
-            }
-
-            return foundChar;
-        }
-    };
-
-    //--------------------------------------
-    public class INTLIST
-    {
-        protected List<int> m_intList;
-        protected int m_listSize = -99;
-
-        //-----------
-        public INTLIST()
-        {
-            m_intList = new List<int>();
-            m_listSize = 0;
-        }
-
-        //-----------
-        public void Clear()
-        {
-            m_listSize = 0;
-        }
-
-        //-----------
-        public void Add(int val)
-        {
-            if (m_listSize > m_intList.Count)		//this shouldnt happen. implies size is where no element is allocated. (0 size, but nothing allocated at 0 index)
-            {
-                Globals.m_junk = 1;
-
-            }
-            else if (m_listSize == m_intList.Count)	//this is ok. Need to add a new element to the list
-            {
-                m_intList.Add(val);
-                m_listSize++;
-
-            }
-            else //(listSize < m_intList.Count) - we can just replace an existing element. 
-            {
-                m_intList[m_listSize] = val;
-                m_listSize++;
-            }
-
-        }//end of Add
-
-        //-----------
-        public int GetNth(int index)
-        {
-            // Indexes the underlying storage, not the logical size. After Clear, old values can
-            // still be read.
-            return m_intList[index];
-        }
-
-    };
-
     //--------------------------------------
     public class IPADDRESS
     {
@@ -337,4 +212,4 @@ namespace GarviVo
             return ep1.m_IPaddress.IsMatch(ref ep2.m_IPaddress);
         }
     };
-}//end of namespace
+}
