@@ -101,7 +101,7 @@ namespace GarviVo
             pathOut = fullPathIn.Substring(0, ii);
 
             //now need to find just the filename
-            int modifier = -99;
+            int modifier = Globals.iNOTSET;
             // With no slash found, the path is "" and the whole string counts as the file name.
             // For "a\b.txt" the results are "a" and "b.txt".
             if (ii == 0)
@@ -184,7 +184,7 @@ namespace GarviVo
         //----------------
         public static void SetRectangletoNotSet(ref Rectangle rect)
         {
-            SetRectangle(ref rect, -99, -99, -99, -99);
+            SetRectangle(ref rect, Globals.iNOTSET, Globals.iNOTSET, Globals.iNOTSET, Globals.iNOTSET);
         }
 
         //----------------
@@ -346,7 +346,7 @@ namespace GarviVo
             // and 5, not 3 and -5.
             string[] strs = inString.Split(new Char[]{ '.', ' ', ',', '-', '<' });
 
-            int val = -99;
+            int val = Globals.iNOTSET;
             for (int ii = 0; ii < strs.Length; ii++)
             {
                 // Empty parts and parts that are not numbers are skipped without any error.

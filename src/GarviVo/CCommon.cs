@@ -83,7 +83,7 @@ namespace GarviVo
             }
             pathOut = fullPathIn.Substring(0, i);
 
-            int fileCharPos = -99;
+            int fileCharPos = Globals.iNOTSET;
             if (i == 0)
                 fileCharPos = 0;
             else
@@ -139,7 +139,7 @@ namespace GarviVo
         }
         public static void SetRectangletoNotSet(ref Rectangle rect)
         {
-            SetRectangle(ref rect, -99, -99, -99, -99);
+            SetRectangle(ref rect, Globals.iNOTSET, Globals.iNOTSET, Globals.iNOTSET, Globals.iNOTSET);
         }
 
 
@@ -266,7 +266,7 @@ namespace GarviVo
 
             string [] strList = inString.Split(new char[] { '.', ' ', ',', '-', '<' });
 
-            int valOut = -99;
+            int valOut = Globals.iNOTSET;
             for (int i = 0; i < strList.Length; i++)
             {
                 if (GetIntFromString(strList[i], ref valOut))

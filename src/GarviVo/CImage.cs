@@ -333,7 +333,7 @@ namespace GarviVo
         /// <summary>
         /// -99 means no alpha blending; any other value becomes the alpha scale in BlitImage.
         /// </summary>
-        public float m_alphaLevel = -99;
+        public float m_alphaLevel = Globals.fNOTSET;
         private CRect m_tmpSrcRect = new CRect();
         private CRect m_tmpDestRect = new CRect();
         private System.Drawing.Imaging.ColorMatrix m_colorMatrix = new ColorMatrix();
@@ -494,12 +494,12 @@ namespace GarviVo
         }
         public static void LoadImage(ref CImage image, String path)
         {
-            LoadImage(ref image, path, -99, -99, TRANSPARENTLOGCOLOURblack);
+            LoadImage(ref image, path, Globals.iNOTSET, Globals.iNOTSET, TRANSPARENTLOGCOLOURblack);
         }
 
         public static void LoadImage(ref CImage image, String path, Int32 transparentColour)
         {
-            LoadImage(ref image, path, -99, -99, transparentColour);
+            LoadImage(ref image, path, Globals.iNOTSET, Globals.iNOTSET, transparentColour);
         }
         public static void LoadImage(ref CImage image, String path, Int32 newWidth, Int32 newHeight)
         {
@@ -560,8 +560,8 @@ namespace GarviVo
                 }
                 Int32 w = image.m_Bitmap.Width;
                 Int32 h = image.m_Bitmap.Height;
-                if (newWidth != -99) { w = newWidth; }
-                if (newHeight != -99) { h = newHeight; }
+                if (newWidth != Globals.iNOTSET) { w = newWidth; }
+                if (newHeight != Globals.iNOTSET) { h = newHeight; }
                 // The canvas is cleared to the key colour first, so areas the source does not
                 // cover become transparent later.
                 System.Drawing.Bitmap pImage = new System.Drawing.Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -717,7 +717,7 @@ namespace GarviVo
             myMatrix.Translate(xpos, ypos);
             m_tmpPoint.X = (GetWidth() / 2);
             m_tmpPoint.Y = (GetHeight() / 2);
-            float rotationAngle = -99;
+            float rotationAngle = Globals.fNOTSET;
             if (bReverseClockwiseness == false)
             {
                  rotationAngle = -angle;
@@ -767,7 +767,7 @@ namespace GarviVo
 
                         // Keeps the colours unchanged and scales alpha by m_alphaLevel, e.g. 0.5
                         // draws at half opacity.
-                        if (m_alphaLevel != -99)
+                        if (m_alphaLevel != Globals.fNOTSET)
                         {
 
                             m_colorMatrix.Matrix00 = m_colorMatrix.Matrix11 = m_colorMatrix.Matrix22 =

@@ -21,8 +21,8 @@ namespace GarviVo
         public static String m_LoggingPath     = "C:\\logPathNotSetGarviVo\\";
         public static String m_LoggingFileName = "logFile.txt";
 
-        private static int lastYear  = -99;
-        private static int lastMonth = -99;
+        private static int lastYear  = Globals.iNOTSET;
+        private static int lastMonth = Globals.iNOTSET;
 
         public const int ALLOW_NEWLINES = 0;
         public const int REMOVE_NEWLINES = 1;

@@ -21,8 +21,8 @@ namespace GarviVo
         /// <summary>
         /// Written on each call but never read here; -99 means no message logged yet.
         /// </summary>
-        static int lastYear = -99;
-        static int lastMonth = -99;
+        static int lastYear = Globals.iNOTSET;
+        static int lastMonth = Globals.iNOTSET;
         public const bool VERBOSE_LOGGING = false;
 
         //*************************************************************************************

@@ -44,7 +44,7 @@ namespace GarviVo
             // A small tag scanner. k = 0 means looking for '<', k = 1 means matching a tag's
             // characters, and k = 2 means reading the value up to the next '<'.
             String[] processPropertyTagStrs = { "<NAME>", "<PATH>", "<CREATIONTIME>" };
-            int propertyTagIndex = -99;
+            int propertyTagIndex = Globals.iNOTSET;
 
             int k = 0;
             int jj = 0;
@@ -89,7 +89,7 @@ namespace GarviVo
                         else //no match so far. lets see if there is another type that could match
                         {
                             Boolean foundMatch = false;
-                            int tempJj = -99;
+                            int tempJj = Globals.iNOTSET;
                             for (jj = 0; jj < processPropertyTagStrs.Length; jj++)
                             {
                                 if (jj != propertyTagIndex)

@@ -4,7 +4,7 @@ namespace GarviVo
 {
     public class CRanNumGen
     {
-        protected int m_seed = -99;
+        protected int m_seed = Globals.iNOTSET;
         protected int m_modulus = 101;		// modulus should be prime number
         protected int m_internal = 1;
 
@@ -40,7 +40,7 @@ namespace GarviVo
         public int GetNext(int max)
         {
             if (max <= 0)
-                return -99;
+                return Globals.iNOTSET;
 
             m_internal *= 7;
             m_internal %= m_modulus;

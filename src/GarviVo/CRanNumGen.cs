@@ -11,7 +11,7 @@ namespace GarviVo
     /// </summary>
     public class CRanNumGen
     {
-        protected int m_seed = -99;
+        protected int m_seed = Globals.iNOTSET;
         protected int m_modulus = 101;
         protected int m_internal = 1;
 
@@ -48,7 +48,7 @@ namespace GarviVo
 
             // A max of zero or less returns -99, which avoids modulo by zero.
             if (max <= 0)
-                return -99;
+                return Globals.iNOTSET;
 
             m_internal *= 7;
             m_internal %= m_modulus;

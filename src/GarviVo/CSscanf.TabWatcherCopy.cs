@@ -14,7 +14,7 @@ namespace GarviVo
         public class STRINGBLOCK
         {
             public bool    m_bIsVALUEblock = false;
-            public double  val = -99.0f;
+            public double  val = Globals.dNOTSET;
             public string  str = "";
             public int     length = 0;
 

@@ -13,8 +13,8 @@ namespace GarviVo
         public class STRINGBLOCK
         {
             public bool m_bIsVALUEblock = false;
-            public double val = -99.0;
-            public int length = -99;
+            public double val = Globals.dNOTSET;
+            public int length = Globals.iNOTSET;
             public string str = "";
 
             /// <summary>

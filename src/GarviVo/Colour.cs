@@ -10,9 +10,9 @@ namespace GarviVo
     /// </summary>
     public class Colour
     {
-        public int red   = -99;
-        public int green = -99; 
-        public int blue  = -99;
+        public int red   = Globals.iNOTSET;
+        public int green = Globals.iNOTSET; 
+        public int blue  = Globals.iNOTSET;
 
         public Colour()
         { 
@@ -59,12 +59,12 @@ namespace GarviVo
     /// </summary>
     public class ShadedImageColour
     {        
-        public double m_redScale = -99.0d;
-        public double m_greenScale = -99.0d;
-        public double m_blueScale = -99.0d;
-        public int m_redOffset = -99;
-        public int m_greenOffset = -99;
-        public int m_blueOffset = -99;
+        public double m_redScale = Globals.dNOTSET;
+        public double m_greenScale = Globals.dNOTSET;
+        public double m_blueScale = Globals.dNOTSET;
+        public int m_redOffset = Globals.iNOTSET;
+        public int m_greenOffset = Globals.iNOTSET;
+        public int m_blueOffset = Globals.iNOTSET;
 
         public ShadedImageColour()
         {

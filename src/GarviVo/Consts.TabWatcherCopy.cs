@@ -64,14 +64,14 @@ namespace GarviVo
         /// <summary>
         /// -99 matches Globals.iNOTSET and marks an entry that is not yet filled.
         /// </summary>
-        public int m_clientID = -99;
+        public int m_clientID = Globals.iNOTSET;
         public Boolean m_confirmedEntry = false;
     }
 
     public class SERVER_FORM_COLUMN_HEADING
     {
         public string m_columnText = "";
-        public int m_columnWidth  = -99;
+        public int m_columnWidth  = Globals.iNOTSET;
 
         public SERVER_FORM_COLUMN_HEADING(string text, int width)
         {
@@ -82,8 +82,8 @@ namespace GarviVo
 
     public class TournEntrantsSummary
     {
-        public int m_tournID = -99;
-        public int m_numEntrants = -99;
+        public int m_tournID = Globals.iNOTSET;
+        public int m_numEntrants = Globals.iNOTSET;
 
         public TournEntrantsSummary()
         {

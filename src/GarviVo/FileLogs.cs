@@ -16,7 +16,7 @@ namespace GarviVo
         /// <summary>
         /// -99 means no colour code has been given.
         /// </summary>
-        public int m_colCode = -99;
+        public int m_colCode = Globals.iNOTSET;
 
         /// <summary>
         /// m_filePath is left empty here. FileLogs uses this constructor because it keeps the path

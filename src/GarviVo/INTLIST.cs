@@ -6,7 +6,7 @@ namespace GarviVo
     public class INTLIST
     {
         protected List<int> m_intList;
-        protected int m_listSize = -99;
+        protected int m_listSize = Globals.iNOTSET;
 
         //-----------
         public INTLIST()

@@ -9,10 +9,10 @@ namespace GarviVo
         /// <summary>
         /// -99 in a part means it was never set.
         /// </summary>
-        public int a = -99;
-        public int b = -99;
-        public int c = -99;
-        public int d = -99;
+        public int a = Globals.iNOTSET;
+        public int b = Globals.iNOTSET;
+        public int c = Globals.iNOTSET;
+        public int d = Globals.iNOTSET;
 
         //-----------
         public IPADDRESS()
@@ -108,7 +108,7 @@ namespace GarviVo
     public class IPENDPOINT
     {
         public IPADDRESS m_IPaddress;
-        public int m_port = -99;
+        public int m_port = Globals.iNOTSET;
 
         //-----------
         public IPENDPOINT(IPENDPOINT src)

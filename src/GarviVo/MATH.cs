@@ -27,7 +27,7 @@ namespace GarviVo
             
             
             // java x==left, y==down            
-            double bAngle = -99.0;
+            double bAngle = Globals.dNOTSET;
             if (Ydist > 0)
             {
                 if (Xdist > 0)
@@ -201,7 +201,7 @@ namespace GarviVo
             
 
             //java: y is +ve going down   from 0 at top, x +ve to right from 0 at left
-            double retval = -99.0;
+            double retval = Globals.dNOTSET;
             double pi_over_2 = Math.PI/2.0;
             double xPlus = Math.Abs(x);
             double yPlus = Math.Abs(y);

@@ -30,13 +30,13 @@ namespace GarviVo
         }
 
         [DllImport("user32.dll")]
-        private static extern void mouse_event(uint dwFlags, uint dx, uint dy, uint dwData, int dwExtraInfo);
+        private static extern void mouse_event(MouseEventFlags dwFlags, uint dx, uint dy, uint dwData, int dwExtraInfo);
 
         public static void MoveMouse(Point screenCoords)
         { 
             // MOVE | ABSOLUTE: in absolute mode, dx and dy are normalized to 0–65535 across the
             // screen, not pixels. Pass the result of ScreenPointToMouseScreenCoord.
-            mouse_event(0x0001 | 0x8000, (uint)screenCoords.X , (uint)screenCoords.Y, 0, 0 );
+            mouse_event(MouseEventFlags.MOVE | MouseEventFlags.ABSOLUTE, (uint)screenCoords.X , (uint)screenCoords.Y, 0, 0 );
         }
 
         ///also can call this one with (0,0) etc to move position.
@@ -44,7 +44,7 @@ namespace GarviVo
         public static void ClickMouse(Point screenCoords)
         {             
             // One call moves the cursor, then presses and releases the left button.
-            mouse_event(0x0002 | 0x0004 | 0x8000 | 0x0001, (uint)screenCoords.X, (uint)screenCoords.Y, 0, 0);
+            mouse_event(MouseEventFlags.LEFTDOWN | MouseEventFlags.LEFTUP | MouseEventFlags.ABSOLUTE | MouseEventFlags.MOVE, (uint)screenCoords.X, (uint)screenCoords.Y, 0, 0);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace GarviVo
     public class CONFIRMEDCLIENTENTRY
     {
         public bool m_confirmedEntry = false;
-        public int m_clientID = -99;
+        public int m_clientID = Globals.iNOTSET;
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace GarviVo
             m_columnWidth = width;
         }
         public string m_columnText = "";
-        public int m_columnWidth = -99;
+        public int m_columnWidth = Globals.iNOTSET;
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ namespace GarviVo
             m_tournID = src.m_tournID;
             m_numEntrants = src.m_numEntrants;
         }
-        public int m_tournID = -99;
-        public int m_numEntrants = -99;
+        public int m_tournID = Globals.iNOTSET;
+        public int m_numEntrants = Globals.iNOTSET;
     }
 }

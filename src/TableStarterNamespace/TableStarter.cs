@@ -40,7 +40,7 @@ namespace TableStarterNamespace
 
         protected bool m_bDateTimeBeedReadOnce = false;
         protected static DateTime latestTimeWebsiteVersionRead = System.DateTime.Now;
-        public int m_latestWebsiteUpdateVersionNumber = -99;
+        public int m_latestWebsiteUpdateVersionNumber = Globals.iNOTSET;
 
         private string m_statusMessage = "";
         private DateTime m_timeWhenStatusMessageDisplayed = System.DateTime.Now;
@@ -50,7 +50,7 @@ namespace TableStarterNamespace
         {
             bool bShouldRestartTableOverlayOnWakeup = false;
             bool bIndDebugMode = false;
-            int serialNum = -99;
+            int serialNum = Globals.iNOTSET;
 
             ReadParamsFile(ref bShouldRestartTableOverlayOnWakeup, ref bIndDebugMode, ref serialNum);
             return bShouldRestartTableOverlayOnWakeup;
@@ -64,7 +64,7 @@ namespace TableStarterNamespace
         {
             bool bShouldRestartTableOverlayOnWakeup = false;
             bool bInDebugMode = false;
-            int serialNum = -99;
+            int serialNum = Globals.iNOTSET;
 
             ReadParamsFile(ref bShouldRestartTableOverlayOnWakeup, ref bInDebugMode, ref serialNum);
             return bInDebugMode;
@@ -73,7 +73,7 @@ namespace TableStarterNamespace
         {
             bool bShouldRestartTableOverlayOnWakeup = false;
             bool bInDebugMode = false;
-            int serialNum = -99;
+            int serialNum = Globals.iNOTSET;
 
             ReadParamsFile(ref bShouldRestartTableOverlayOnWakeup, ref bInDebugMode, ref serialNum);
             return serialNum;
@@ -84,7 +84,7 @@ namespace TableStarterNamespace
         {
             bShouldRestartTableOverlayOnWakeup = false;
             bInDebugMode = false;
-            serialNum = -99;
+            serialNum = Globals.iNOTSET;
 
             string fullPath = "notset";
             bool b = GetParamsFileFullPath(ref fullPath);
@@ -242,7 +242,7 @@ namespace TableStarterNamespace
 
         protected bool GetKeyboardProcessNameAndFullPath(ref string processName, ref string fullPath)
         {
-            if (m_startupPath == "PATHNOTSET")
+            if (m_startupPath == Globals.PATHNOTSET)
                 return false;
 
             processName = "FreeVK.exe";
@@ -252,7 +252,7 @@ namespace TableStarterNamespace
 
         public bool GetTelremexAppFullPath(ref string fullPath)
         {
-            if (m_startupPath == "PATHNOTSET")
+            if (m_startupPath == Globals.PATHNOTSET)
                 return false;
 
             fullPath = m_startupPath + "\\TelremexApp.exe";
@@ -261,7 +261,7 @@ namespace TableStarterNamespace
 
         protected bool GetTableStarterFullPath(ref string fullPath)
         {
-            if (m_startupPath == "PATHNOTSET")
+            if (m_startupPath == Globals.PATHNOTSET)
                 return false;
 
             fullPath = m_startupPath + "\\TBLstarter.exe";
@@ -270,7 +270,7 @@ namespace TableStarterNamespace
 
         protected bool GetScreenRotatorFullPath(ref string fullPath)
         {
-            if (m_startupPath == "PATHNOTSET")
+            if (m_startupPath == Globals.PATHNOTSET)
                 return false;
 
             fullPath = m_startupPath + "\\ScreenRotator.exe";
@@ -278,7 +278,7 @@ namespace TableStarterNamespace
         }
         protected bool GetParamsFileFullPath(ref string fullPath)
         {
-            if (m_startupPath == "PATHNOTSET")
+            if (m_startupPath == Globals.PATHNOTSET)
                 return false;
 
             fullPath = m_startupPath + "\\params.txt";
@@ -537,7 +537,7 @@ namespace TableStarterNamespace
             {
                 m_bDateTimeBeedReadOnce = true;
                 latestTimeWebsiteVersionRead = DateTime.Now;
-                int latestUpdateAvailableFromWebsite = -99;
+                int latestUpdateAvailableFromWebsite = Globals.iNOTSET;
                 bool bGotVersion = GetLatestSoftwareVersionFromWebsite(ref latestUpdateAvailableFromWebsite);
                 if (bGotVersion)
                 {
@@ -548,7 +548,7 @@ namespace TableStarterNamespace
 
         protected bool GetLatestSoftwareVersionFromWebsite(ref int versionForCaller)
         {
-            versionForCaller = -99;
+            versionForCaller = Globals.iNOTSET;
             using (System.Net.WebClient wc = new System.Net.WebClient())
             {
                 string fullUrl = websiteRootURL + "updates.html";
