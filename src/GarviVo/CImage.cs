@@ -127,7 +127,6 @@ namespace GarviVo
                         Int32 di_x = (Int32)(x - x1);
                         tmp_n = (Double)(di_x) / (Double)(x2 - x1);
                         y = y1 + tmp_n * (y2 - y1);
-                        x *= 1; y *= 1;
                         // Guards against interpolation landing on the far edge after the endpoint
                         // clamp.
                         if (x >= GetWidth()) { x = GetWidth() - 1; }
@@ -156,7 +155,6 @@ namespace GarviVo
                             Int32 di_x = (Int32)(y - y1);
                             tmp_n = (Double)(di_x) / (Double)(y2 - y1);
                             x = x1 + tmp_n * (x2 - x1);
-                            x *= 1; y *= 1;
                             if (x >= GetWidth()) { x = GetWidth() - 1; }
                             if (y >= GetHeight()) { y = GetHeight() - 1; }
                             SetPixel((Int32)x, (Int32)y, col);

@@ -81,7 +81,7 @@ namespace GarviVo
                         if (c == processPropertyTagStrs[propertyTagIndex][ii]) //match
                         {
                             ii++;
-                            if (ii == processPropertyTagStrs[propertyTagIndex].Length && ii == processPropertyTagStrs[propertyTagIndex].Length)//we matched the whole type string
+                            if (ii == processPropertyTagStrs[propertyTagIndex].Length)//we matched the whole type string
                             {
                                 k = 2;
                             }
@@ -112,7 +112,7 @@ namespace GarviVo
                             {
                                 propertyTagIndex = tempJj;
                                 ii++;
-                                if (ii == processPropertyTagStrs[propertyTagIndex].Length && ii == processPropertyTagStrs[propertyTagIndex].Length)//we matched the whole type string
+                                if (ii == processPropertyTagStrs[propertyTagIndex].Length)//we matched the whole type string
                                 {
                                     k = 2;
                                 }

@@ -126,9 +126,9 @@ namespace GarviVo
                 using (FileStream fileStream = File.OpenRead(pathAndFileName))
                 {
                     fileBytes = new byte[fileStream.Length];
-                    // One Read call with the length cast to int; files of 2 GB or more cannot fit
+                    // One Read call with an int length; files of 2 GB or more cannot fit
                     // here.
-                    fileStream.Read(fileBytes, 0, (int)fileBytes.Length);
+                    fileStream.Read(fileBytes, 0, fileBytes.Length);
                     fileStream.Close();
                     return true;
                 }
