@@ -45,13 +45,13 @@ namespace GarviVo
         /// </summary>
         protected int m_lastMirroredState;
 
-        public const int TRANSPARENTLOGCOLOURblack = 1;
+        public const int TRANSPARENTCOLOURblack = 1;
         public const int TRANSPARENTCOLOURwhite = 2;
         /// <summary>
         /// Picks which pure colour SetTransparentColour turns transparent: black unless set to
         /// TRANSPARENTCOLOURwhite.
         /// </summary>
-        public int m_transparentColour = TRANSPARENTLOGCOLOURblack;
+        public int m_transparentColour = TRANSPARENTCOLOURblack;
 
         public CImage m_mirroredCImage;
         public bool m_bIsMirroredCImage;
@@ -492,7 +492,7 @@ namespace GarviVo
         }
         public static void LoadImage(ref CImage image, String path)
         {
-            LoadImage(ref image, path, Globals.iNOTSET, Globals.iNOTSET, TRANSPARENTLOGCOLOURblack);
+            LoadImage(ref image, path, Globals.iNOTSET, Globals.iNOTSET, TRANSPARENTCOLOURblack);
         }
 
         public static void LoadImage(ref CImage image, String path, Int32 transparentColour)
@@ -501,7 +501,7 @@ namespace GarviVo
         }
         public static void LoadImage(ref CImage image, String path, Int32 newWidth, Int32 newHeight)
         {
-            LoadImage(ref image, path, newWidth, newHeight, TRANSPARENTLOGCOLOURblack);
+            LoadImage(ref image, path, newWidth, newHeight, TRANSPARENTCOLOURblack);
         }
         /// <summary>
         /// -99 for either size keeps the file's own dimension. Every exception is swallowed, so
