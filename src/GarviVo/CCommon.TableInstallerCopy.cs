@@ -173,7 +173,7 @@ namespace GarviVo
             }
             catch (Exception e)
             {
-                CLogging.WriteMessageToLog(0, "ERROR. time format wrong. " + e.ToString());
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "ERROR. time format wrong. " + e.ToString());
                 // On a parse failure the current time is returned rather than an error, so callers
                 // cannot tell a bad string from a real time.
                 return DateTime.Now;

@@ -132,7 +132,7 @@ namespace GarviVo
             }
             catch (Exception exc)
             {
-                CLogging.WriteMessageToLog(0, "ERROR. time format wrong. " + exc.ToString());
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "ERROR. time format wrong. " + exc.ToString());
 
                 return System.DateTime.Now;
             }

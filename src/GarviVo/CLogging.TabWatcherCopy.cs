@@ -34,8 +34,7 @@ namespace GarviVo
         {
             try
             {
-                DateTime d = new DateTime();
-                d = DateTime.Now;
+                DateTime d = DateTime.Now;
                 String s = String.Format(format, args);
                 String folder = m_LoggingPath;
                 // Both folders are created on every call; CreateDirectory does nothing when the

@@ -33,13 +33,11 @@ namespace GarviVo
             {
                 // The single time sample sets the folder, file name and time stamp, so all three
                 // agree.
-                DateTime datetimeNow = new DateTime();
-                datetimeNow = DateTime.Now;
+                DateTime datetimeNow = DateTime.Now;
 
                 string s = string.Format(format, args);
 
-                string dir;
-                dir = m_LoggingPath;
+                string dir = m_LoggingPath;
                 // Creates the root first; CreateDirectory does nothing if the folder already
                 // exists.
                 Directory.CreateDirectory(dir);

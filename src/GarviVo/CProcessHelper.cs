@@ -51,15 +51,15 @@ namespace GarviVo
             string pathOnly = "notset";
             CCommon.GetSeperateFileAndPathFromFullPath(processFullPath, ref pathOnly, ref fileName);
 
-            Process m_process = new Process();
-            m_process.StartInfo.FileName = fileName;
-            m_process.StartInfo.WorkingDirectory = pathOnly;
-            m_process.EnableRaisingEvents = true;
-            m_process.StartInfo.Arguments = commandLineArgsStr;
+            Process process = new Process();
+            process.StartInfo.FileName = fileName;
+            process.StartInfo.WorkingDirectory = pathOnly;
+            process.EnableRaisingEvents = true;
+            process.StartInfo.Arguments = commandLineArgsStr;
             
             try
             {
-                m_process.Start();
+                process.Start();
                 return true;
             }
             catch
@@ -68,7 +68,7 @@ namespace GarviVo
             }
             finally
             {
-                m_process.Dispose();
+                process.Dispose();
             }
         }
 

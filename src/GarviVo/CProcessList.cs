@@ -121,7 +121,7 @@ namespace GarviVo
             }
             catch (Exception e)
             {
-                CLogging.WriteMessageToLog(0, "ERROR: " + e.ToString());
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "ERROR: " + e.ToString());
                 return processList;
             }
         }
@@ -174,7 +174,7 @@ namespace GarviVo
                 }
                 catch (System.Exception e)
                 {
-                    CLogging.WriteMessageToLog(0, "Exception: " + e.ToString());
+                    CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "Exception: " + e.ToString());
                     // no problem, some files may not have version and cannot be accessed in this way.
                 }
                 return true;

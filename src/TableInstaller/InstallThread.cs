@@ -60,7 +60,7 @@ namespace TableInstaller
             {
                 // Any exception ends the procedure here, and the message box is shown from the
                 // worker thread.
-                CLogging.WriteMessageToLog(0, "ERROR. installation failed. {0}", ex.ToString());
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "ERROR. installation failed. {0}", ex.ToString());
                 MessageBox.Show("Error with installation");
             }
             
@@ -250,7 +250,7 @@ namespace TableInstaller
             }
             catch(Exception ex)
             {
-                CLogging.WriteMessageToLog(0, "ERROR. datetime format wrong. " + ex.ToString(), new object[0]);
+                CLogging.WriteMessageToLog(CLogging.ALLOW_NEWLINES, "ERROR. datetime format wrong. " + ex.ToString());
                 return false;
             }
         }

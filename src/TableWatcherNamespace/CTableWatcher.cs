@@ -33,7 +33,7 @@ namespace TableWatcherNamespace
         /// <summary>
         /// Holds one of the RESTART_TELREMEXAPP_STATE values; it starts in notActive.
         /// </summary>
-        int m_telremexRestartState = 0;
+        int m_telremexRestartState = RESTART_TELREMEXAPP_STATE_notActive;
 
         protected void CheckForSingleAppInstance_andStartIfNecessary(string fullPath)
         {   
