@@ -79,8 +79,7 @@ namespace GarviVo
             if (bAllowMultipleInstances)
                 return StartProcess(processFullPath);
 
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
 
             string processFolderPath = "";
             string processEXE = "";
@@ -93,8 +92,7 @@ namespace GarviVo
 
         public static bool IsProcessCurrentlyRunning(string processFullPath)
         {
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
 
             string processFolderPath = "";
             string processEXE = "";
@@ -178,8 +176,7 @@ namespace GarviVo
         /// </summary>
         public static bool KillProcess(string processName)
         {        
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
             
             string winName           = "zzzz";
             string processNameToSend = "zzzz";

@@ -83,8 +83,7 @@ namespace GarviVo
                 return StartProcess(processFullPath);
             }
 
-            CProcessList pList = new CProcessList();
-            pList = CProcessList.GetProcessList();
+            CProcessList pList = CProcessList.GetProcessList();
 
             string pathOnly = "";
             string processExeToCheckFor = "";
@@ -101,8 +100,7 @@ namespace GarviVo
         /// </summary>
         public static bool IsProcessCurrentlyRunning(string processFullPath)
         {
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
 
             string pathOnly = "";
             string processExeToCheckFor = "";
@@ -188,8 +186,7 @@ namespace GarviVo
         /// </summary>
         public static bool KillProcess(string processName)
         {
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
 
             string pDummyString  = "zzzz";
             string pDummyString3 = "zzzz";

@@ -169,8 +169,7 @@ namespace GarviVo
             if (!string.Equals(proc1.path, proc2.path))
                 return false;
 
-            TimeSpan timeSpanDiff = new TimeSpan();
-            timeSpanDiff = proc2.creationDateTime - proc1.creationDateTime;
+            TimeSpan timeSpanDiff = proc2.creationDateTime - proc1.creationDateTime;
             // Compared to the whole millisecond, the precision that the process list file keeps.
             if ((Int64)timeSpanDiff.TotalMilliseconds != 0)
                 return false;

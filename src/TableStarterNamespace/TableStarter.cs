@@ -196,8 +196,7 @@ namespace TableStarterNamespace
         }
         protected bool StartMTouchController()
         {
-            CProcessList processList = new CProcessList();
-            processList = CProcessList.GetProcessList();
+            CProcessList processList = CProcessList.GetProcessList();
             Process processController = null;
             bool bRes = CProcessHelper.GetProcess_andStartNewInstIfNecessary(processList, "C:\\Program Files\\Touch Planet\\MTouch\\Controller.exe",
                                                                     "Controller.exe", ref processController);
