@@ -178,7 +178,7 @@ namespace GarviVo
                     Thread.Sleep(1000);
                 }
 
-                List<LogLine> tempList = new List<LogLine>();
+                List<LogLine> tempList;
                 lock (m_allLogsLock)
                 {
                     // The list is swapped while the lock is held, so the slow file writing below
